@@ -22,6 +22,7 @@ namespace BloodConstraint
 
         private void Update()
         {
+            if (!BloodConstraintSkill.IsEnabled) return;
             // Passed by ref so the cooldown written inside persists between frames.
             ShouldConstraintTarget(ref _leftHand);
             ShouldConstraintTarget(ref _rightHand);

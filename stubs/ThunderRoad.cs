@@ -40,7 +40,6 @@ namespace ThunderRoad
         public RagdollHand handRight = new RagdollHand();
         public Ragdoll ragdoll;
 
-        // Builds the creature and its parts, then sets the player, then tells the listeners.
         public static Creature Spawn(string name, bool isPlayer, params string[] partNames)
         {
             var creature = new GameObject(name).AddComponent<Creature>();

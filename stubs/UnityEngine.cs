@@ -33,7 +33,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
 
-        // Objects here have no parents.
         public T GetComponentInParent<T>() => gameObject.GetComponent<T>();
     }
 

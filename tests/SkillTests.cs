@@ -49,6 +49,7 @@ namespace BloodConstraint.Tests
             Assert.Null(Creature.Spawn("player", true).GetComponent<LogicManager>());
 
             _skill.OnSkillUnloaded(new SkillData(), null);
+            Assert.Equal(None, Pin(_player.handLeft, Creature.Spawn("goblin", false, "head").ragdoll.parts[0]));
             BloodConstraintSkill.ConstraintManager = null;
             Creature.Spawn("player", true);
             Assert.Null(BloodConstraintSkill.ConstraintManager);

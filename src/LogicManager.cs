@@ -17,8 +17,8 @@ namespace BloodConstraint
         /// Reads the player's hands when the component is created, so it must be added only after
         /// the player creature exists. The float is a per-hand cooldown in seconds.
         /// </summary>
-        private (RagdollHand, float) _leftHand = (Player.currentCreature.handLeft, (float)0.0);
-        private (RagdollHand, float) _rightHand = (Player.currentCreature.handRight, (float)0.0);
+        private (RagdollHand, float) _leftHand = (Player.currentCreature.handLeft, 0.0f);
+        private (RagdollHand, float) _rightHand = (Player.currentCreature.handRight, 0.0f);
 
         private void Update()
         {
@@ -63,7 +63,7 @@ namespace BloodConstraint
                 // constraints.
                 hand.Item1.caster.telekinesis.TryRelease(false, false);
 
-                hand.Item2 = (float)1.0;
+                hand.Item2 = 1.0f;
             }
         }
 
